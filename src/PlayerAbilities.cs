@@ -277,7 +277,7 @@ public class PlayerAbilities : MonoBehaviour
         } else
             stoneImage.gameObject.SetActive (false);
         // Lifting the aiming touch ends the Aim loop, and Aim then throws the stone.
-        if (Input.touches.Length > touchIndex && aiming && Input.touches [touchIndex].phase == TouchPhase.Ended) {
+        if (Input.touches.Length > (uint)touchIndex && aiming && Input.touches [touchIndex].phase == TouchPhase.Ended) {
             cancelAiming = true;
         }
         if (!aiming) { dots.localScale = Vector3.zero; }

@@ -11,7 +11,7 @@ public class Spawner : MonoBehaviour
     public float locationRange;
     public float enemyRange;
 
-    public MapGenerator2 map;
+    public MapMaker map;
 
     Main main;
     public bool alerted;
