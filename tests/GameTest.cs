@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -10,6 +11,8 @@ public abstract class GameTest : IDisposable
 {
     readonly string prefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
     protected Main main;
+    protected PlayerAbilities abilities;
+    protected Transform player;
 
     protected GameTest()
     {
@@ -23,12 +26,58 @@ public abstract class GameTest : IDisposable
         Scene.Build();
         Commands.Frames(20);
         main = GameObject.FindWithTag("Main").GetComponent<Main>();
+        abilities = main.playerAbilities;
+        player = main.controller.transform;
     }
 
     protected void Run(params string[] commands)
     {
         foreach (string command in commands)
-            Commands.Run(command);
+            Assert.Equal("", Commands.Run(command));
+    }
+
+    // Plays with enemies that see nothing, for jobs that don't need them to.
+    protected void PlayUnseen()
+    {
+        Run("click Play");
+        Enemies().ForEach(e => e.GetComponent<FieldOfView>().viewRadius = 0f);
+    }
+
+    // Places an enemy three units east of the player, off the map where nothing stands between, looking at him.
+    protected Enemy Face(Enemy enemy)
+    {
+        player.position = new Vector3(2f, 1f, -3f);
+        enemy.transform.position = new Vector3(5f, 1f, -3f);
+        enemy.transform.eulerAngles = new Vector3(0f, 270f, 0f);
+        enemy.GetComponent<FieldOfView>().viewRadius = 6f;
+        return enemy;
+    }
+
+    protected bool Shown(string name)
+    {
+        return Scene.panels.Exists(p => p.name == name && p.activeInHierarchy) || Scene.buttons.Exists(b => b.gameObject.name == name && b.gameObject.activeInHierarchy);
+    }
+
+    protected List<Enemy> Enemies()
+    {
+        List<Enemy> enemies = new List<Enemy>();
+        foreach (Transform enemy in main.spawner.transform)
+            enemies.Add(enemy.GetComponent<Enemy>());
+        return enemies;
+    }
+
+    // The last tile of a row of `length` open tiles that an obstacle ends on +x.
+    protected Vector3 BeforeObstacle(int length)
+    {
+        bool[,] open = main.grid.walkable;
+        for (int y = 0; y < open.GetLength(1); y++)
+            for (int x = 0, run = 0; x + 1 < open.GetLength(0); x++)
+            {
+                run = open[x, y] ? run + 1 : 0;
+                if (run >= length && !open[x + 1, y])
+                    return new Vector3(x, 1f, y);
+            }
+        throw new InvalidOperationException("no such row");
     }
 
     public void Dispose()
