@@ -20,6 +20,7 @@ public class Unit : MonoBehaviour
     Vector3[] path = new Vector3[0];
     int pathIndex;
     bool patrolling;
+    bool chasing;
     MapMaker.Coord playerTile;
     float trailTime;
 
@@ -34,6 +35,7 @@ public class Unit : MonoBehaviour
     {
         speed = 2f;
         patrolling = true;
+        chasing = false;
         FindPath(targetLocations[targetLocationIndex]);
         StopCoroutine("FutureArrow");
         StartCoroutine("FutureArrow");
@@ -41,15 +43,17 @@ public class Unit : MonoBehaviour
     }
 
     /// <summary>
-    /// Called every frame while the player is seen; a new path is found only when he reaches another tile.
+    /// Called every frame while the player is seen; a new path is found only when he reaches another
+    /// tile, and the unit waits at the end of it.
     /// </summary>
     public void RunToPlayer()
     {
         MapMaker.Coord tile = main.mapMaker.PositionToCoord(player.position);
-        if (patrolling || !tile.Equals(playerTile))
+        if (!chasing || !tile.Equals(playerTile))
         {
             speed = runSpeed;
             patrolling = false;
+            chasing = true;
             playerTile = tile;
             FindPath(player.position);
         }
@@ -59,6 +63,7 @@ public class Unit : MonoBehaviour
     {
         speed = runSpeed;
         patrolling = false;
+        chasing = false;
         FindPath(pointToRun);
         yield break;
     }
@@ -87,7 +92,7 @@ public class Unit : MonoBehaviour
                 if (transform.position == point)
                     pathIndex++;
             }
-            else if (enabled && speed > 0f)
+            else if (enabled && speed > 0f && !chasing)
             {
                 if (patrolling)
                     targetLocationIndex = (targetLocationIndex + 1) % targetLocations.Length;

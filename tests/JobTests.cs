@@ -157,4 +157,168 @@ public class JobTests : GameTest
         Assert.Equal(new Vector3(0f, 1f, 0f), player.position);
         Assert.Equal(0, abilities.stoneCount);
     }
+
+    [Fact]
+    public void EnemiesPatrolTheirRoutesAndStandStillWhenPaused()
+    {
+        PlayUnseen();
+        Unit unit = Enemies()[0].GetComponent<Unit>();
+        MapMaker.Coord tile = main.mapMaker.PositionToCoord(unit.transform.position);
+        Vector3 next = main.mapMaker.CoordToPosition(Grid.Search(tile, main.grid.walkable).Keys.ElementAt(1).x, Grid.Search(tile, main.grid.walkable).Keys.ElementAt(1).y);
+        unit.targetLocations = new[] { unit.transform.position - Vector3.up, next };
+        Run("wait 0.8");
+        Assert.Equal(1, unit.targetLocationIndex);
+        Run("wait 0.5");
+        Assert.Equal(0, unit.targetLocationIndex);
+        Assert.True(Enemies()[0].anim.GetFloat("Speed") > 0f);
+        Run("click Pause");
+        Vector3 position = unit.transform.position;
+        Run("wait 1");
+        Assert.Equal(position, unit.transform.position);
+    }
+
+    [Fact]
+    public void AnEnemyHearsThePlayerWalkAndTurnsToHim()
+    {
+        PlayUnseen();
+        Run("wait 2");
+        Unit unit = Enemies()[0].GetComponent<Unit>();
+        player.position = new Vector3(0f, 1f, -3f);
+        unit.transform.position = new Vector3(-2f, 1f, -3f);
+        Run("wait 0.2");
+        Assert.Equal(2f, unit.speed);
+        Run("move 0 -80", "wait 0.3");
+        Assert.True(unit.heardSth);
+        Assert.Equal(0f, unit.speed);
+        Assert.Equal(0f, Vector3.Angle(unit.transform.forward, player.position - unit.transform.position), 0);
+        Run("move 0 0", "wait 2.1");
+        Assert.False(unit.heardSth);
+        Assert.Equal(2f, unit.speed);
+    }
+
+    [Fact]
+    public void ASeenPlayerIsShotAndChasedUntilTheAlarm()
+    {
+        Run("click Play");
+        abilities.invincable = true;
+        Face(Enemies()[0]);
+        Run("wait 0.4");
+        Assert.True(main.playerSeen);
+        Assert.True(main.controller.health < 1);
+        Assert.Equal(new[] { 4f, 4f, 4f }, Enemies().ConvertAll(e => e.GetComponent<Unit>().speed));
+        player.position = new Vector3(-40f, 1f, -40f);
+        Run("wait 3.2");
+        Assert.True(main.playerAlert);
+        Assert.False(main.playerSeen);
+        Run("wait 1.5");
+        Assert.Equal(new[] { 2f, 2f, 2f }, Enemies().ConvertAll(e => e.GetComponent<Unit>().speed));
+    }
+
+    [Fact]
+    public void AHitKillsThePlayerAndTheMenuKeepsTheBest()
+    {
+        PlayUnseen();
+        Run("wait 2");
+        Face(Enemies()[0]);
+        Run("wait 0.5");
+        Assert.False(player.gameObject.activeSelf);
+        Assert.False(Shown("Play"));
+        Run("wait 1");
+        Assert.True(Shown("Play") && !Shown("GameCanvas"));
+        Assert.Equal("RestartIcon", main.canvasMainMenu.playImage.sprite.name);
+        Assert.Equal("3", main.canvasMainMenu.highscoreText.text);
+        Assert.Equal(3, PlayerPrefs.GetInt("highscore"));
+    }
+
+    [Fact]
+    public void ASpecialItemOffersASpecialToUse()
+    {
+        PlayUnseen();
+        Run("item");
+        Assert.True(Shown("SpecialShower") && !Shown("Pause"));
+        Assert.False(main.isPlaying);
+        int drawn = Array.FindIndex(abilities.specials, s => s.name == abilities.SpecialShowerHeader.text);
+        Assert.Equal(abilities.specials[drawn].description, abilities.SpecialShowerDescription.text);
+        Run("click Use");
+        Assert.True(abilities.specials[drawn].enabled && Shown("Pause"));
+        Assert.Equal(drawn != 1, main.isPlaying);
+        Assert.Same(abilities.specials[drawn].icon, abilities.buttons[0].GetComponent<Image>().sprite);
+        Run("click Special0");
+        Assert.True(Shown("SpecialShower"));
+    }
+
+    [Fact]
+    public void ThePickSpecialWaitsForAChoice()
+    {
+        PlayUnseen();
+        abilities.specials[1].enabled = true;
+        Run("wait 0.1");
+        Assert.True(Shown("SpecialPick"));
+        Assert.False(main.isPlaying);
+        Run("click Armor");
+        Assert.True(abilities.specials[2].enabled && !abilities.specials[1].enabled && main.isPlaying && !Shown("SpecialPick"));
+    }
+
+    [Fact]
+    public void FutureSightRunsTheArrowsAheadAndMuteQuartersTheHearing()
+    {
+        PlayUnseen();
+        abilities.specials[0].enabled = true;
+        abilities.specials[3].enabled = true;
+        player.position = new Vector3(0f, 1f, -3f);
+        Run("move 0 -80", "wait 2");
+        Assert.Contains(Enemies(), e => e.GetComponent<Unit>().arrow.position != e.transform.position);
+        Assert.All(Enemies(), e => Assert.Equal(1f, e.GetComponent<Unit>().arrow.GetComponent<TrailRenderer>().time));
+        Assert.Equal(1.5f, abilities.hearRange, 1);
+        main.playerSeen = true;
+        Run("wait 0.1");
+        Assert.All(Enemies(), e => Assert.Equal(e.transform.position, e.GetComponent<Unit>().arrow.position));
+    }
+
+    [Fact]
+    public void AThrownStoneLuresTheEnemies()
+    {
+        PlayUnseen();
+        player.position = BeforeObstacle(1);
+        Unit unit = Enemies()[0].GetComponent<Unit>();
+        unit.transform.position = main.mapMaker.GetRandomOpenTile(player.position, 5f, 3f);
+        Run("stone");
+        Assert.True(Shown("StoneImage"));
+        Assert.Equal("1", abilities.stoneCountBoard.text);
+        Run("mouse 1200 277", "drag 1200 360");
+        Assert.Equal(0.5f, abilities.dots.localScale.y, 2);
+        Assert.Equal(player.position.x + 0.25f, abilities.dots.position.x, 2);
+        Run("release", "wait 0.2");
+        Assert.Equal("0", abilities.stoneCountBoard.text);
+        Assert.Equal(4f, unit.speed);
+        Run("stone", "touch 1200 277", "touchmove 1200 360", "touchend");
+        Assert.Equal(0, abilities.stoneCount);
+    }
+
+    [Fact]
+    public void TheAnimatorGetsAimIKsGoals()
+    {
+        PlayUnseen();
+        Run("move 0 80", "wait 0.5");
+        Animator anim = main.controller.anim;
+        Assert.Equal(main.controller.aimIK.aimPos.position, anim.ikPosition);
+        Assert.Equal(main.controller.aimIK.lookObj.position, anim.lookAtPosition);
+        Assert.Equal(AvatarIKGoal.RightHand, anim.goal);
+        Assert.Equal(1f, anim.ikPositionWeight);
+    }
+
+    [Fact]
+    public void StopCosAndStartCosStopAndRestartTheFootsteps()
+    {
+        PlayUnseen();
+        player.position = new Vector3(0f, 1f, -3f);
+        main.controller.StopCos();
+        Run("move 0 -80", "wait 1");
+        Assert.All(main.controller.soundVisualizer.transform.Cast<Transform>(), ring => Assert.Equal(Vector3.zero, ring.localScale));
+        Assert.Equal(0f, main.controller.anim.GetFloat("Speed"));
+        main.controller.StartCos();
+        Run("wait 1");
+        Assert.Contains(main.controller.soundVisualizer.transform.Cast<Transform>(), ring => ring.localScale.x > 0f);
+        Assert.Equal(6f, main.controller.anim.GetFloat("Speed"), 0);
+    }
 }

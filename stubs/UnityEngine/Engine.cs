@@ -3,27 +3,28 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime { get { return 0.02f; } }
-        public static float fixedDeltaTime { get { return 0.02f; } }
-        public static float time { get { return (float)(Host.frameCount * 0.02); } }
+        public static float deltaTime => 0.02f;
+        public static float fixedDeltaTime => 0.02f;
+        public static float time => (float)(Host.frameCount * 0.02);
     }
 
     public static class Random
     {
         static System.Random random = new System.Random();
 
-        public static float Range(float min, float max) { return min + (float)(random.Next() / (double)(int.MaxValue - 1)) * (max - min); }
-        public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
+        public static float Range(float min, float max) => min + (float)(random.Next() / (double)(int.MaxValue - 1)) * (max - min);
+        public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
     }
 
     public static class Debug
     {
-        public static void Log(object message) { System.Console.WriteLine(message); }
+        public static void Log(object message) => System.Console.WriteLine(message);
     }
 
     // Kept in a plain text file, one key a line; the environment variable UNITY_PLAYERPREFS names another file.
@@ -37,14 +38,8 @@ namespace UnityEngine
             get
             {
                 string path = System.Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS") ?? "PlayerPrefs.txt";
-                if (prefs == null || loadedFrom != path)
-                {
-                    loadedFrom = path;
-                    prefs = new Dictionary<string, string>();
-                    if (File.Exists(path))
-                        foreach (string line in File.ReadAllLines(path))
-                            prefs[line.Split('\t')[0]] = line.Substring(line.IndexOf('\t') + 1);
-                }
+                if (loadedFrom != path)
+                    prefs = File.Exists(loadedFrom = path) ? File.ReadAllLines(path).Select(l => l.Split('\t', 2)).ToDictionary(p => p[0], p => p[1]) : new Dictionary<string, string>();
                 return prefs;
             }
         }
@@ -52,23 +47,19 @@ namespace UnityEngine
         static void Set(string key, string value)
         {
             Prefs[key] = value;
-            List<string> lines = new List<string>();
-            foreach (KeyValuePair<string, string> pref in prefs)
-                lines.Add(pref.Key + "\t" + pref.Value);
-            File.WriteAllLines(loadedFrom, lines);
+            File.WriteAllLines(loadedFrom, prefs.Select(p => p.Key + "\t" + p.Value));
         }
 
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { int value; return HasKey(key) && int.TryParse(prefs[key], out value) ? value : defaultValue; }
-        public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-        public static string GetString(string key) { return HasKey(key) ? prefs[key] : ""; }
-        public static void SetString(string key, string value) { Set(key, value); }
+        public static bool HasKey(string key) => Prefs.ContainsKey(key);
+        public static int GetInt(string key, int defaultValue = 0) => HasKey(key) && int.TryParse(prefs[key], out int value) ? value : defaultValue;
+        public static void SetInt(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
+        public static string GetString(string key) => HasKey(key) ? prefs[key] : "";
+        public static void SetString(string key, string value) => Set(key, value);
     }
 
     public static class Application
     {
-        public static void Quit() { Host.quit = true; }
+        public static void Quit() => Host.quit = true;
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -87,25 +78,21 @@ namespace UnityEngine
         public static Touch[] touches = new Touch[0];
         static bool mouseWasHeld;
 
-        public static int touchCount { get { return touches.Length; } }
-        public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && mouseHeld && !mouseWasHeld; }
+        public static int touchCount => touches.Length;
+        public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
+        public static bool GetMouseButtonDown(int button) => button == 0 && mouseHeld && !mouseWasHeld;
 
         internal static void EndFrame()
         {
             mouseWasHeld = mouseHeld;
-            List<Touch> held = new List<Touch>();
-            foreach (Touch touch in touches)
-                if (touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled)
-                    held.Add(new Touch { position = touch.position, phase = TouchPhase.Stationary });
-            touches = held.ToArray();
+            touches = touches.Where(t => t.phase < TouchPhase.Ended).Select(t => new Touch { position = t.position, phase = TouchPhase.Stationary }).ToArray();
         }
     }
 
     public static class Screen
     {
-        public static int width { get { return 1280; } }
-        public static int height { get { return 720; } }
+        public static int width => 1280;
+        public static int height => 720;
     }
 
     public class Sprite : Object { }
@@ -115,14 +102,14 @@ namespace UnityEngine
         public Color color = Color.white;
         public Vector2 mainTextureScale = Vector2.one;
 
-        internal Material Copy() { return (Material)MemberwiseClone(); }
+        internal Material Copy() => (Material)MemberwiseClone();
     }
 
     public class Renderer : Component
     {
         public Material material = new Material();
 
-        internal override void Cloned() { material = material.Copy(); }
+        internal override void Cloned() => material = material.Copy();
     }
 
     public class TrailRenderer : Renderer
@@ -148,12 +135,12 @@ namespace UnityEngine
         public Vector3 ikPosition;
         public Quaternion ikRotation;
 
-        internal override void Cloned() { floats = new Dictionary<string, float>(floats); }
+        internal override void Cloned() => floats = new Dictionary<string, float>(floats);
 
-        public float GetFloat(string name) { return floats.ContainsKey(name) ? floats[name] : 0f; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public void SetLookAtWeight(float weight) { lookAtWeight = weight; }
-        public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
+        public float GetFloat(string name) => floats.ContainsKey(name) ? floats[name] : 0f;
+        public void SetFloat(string name, float value) => floats[name] = value;
+        public void SetLookAtWeight(float weight) => lookAtWeight = weight;
+        public void SetLookAtPosition(Vector3 lookAtPosition) => this.lookAtPosition = lookAtPosition;
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { this.goal = goal; ikPositionWeight = value; }
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) { this.goal = goal; ikRotationWeight = value; }
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { this.goal = goal; ikPosition = goalPosition; }
@@ -165,14 +152,7 @@ namespace UnityEngine
     {
         public float orthographicSize = 5f;
 
-        public static Camera main
-        {
-            get
-            {
-                GameObject camera = GameObject.FindWithTag("MainCamera");
-                return camera == null ? null : camera.GetComponent<Camera>();
-            }
-        }
+        public static Camera main => GameObject.FindWithTag("MainCamera")?.GetComponent<Camera>();
 
         public Ray ScreenPointToRay(Vector3 position)
         {

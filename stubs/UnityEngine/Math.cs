@@ -10,16 +10,16 @@ namespace UnityEngine
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
-        public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
+        public static Vector2 zero => new Vector2(0f, 0f);
+        public static Vector2 one => new Vector2(1f, 1f);
+        public float magnitude => Mathf.Sqrt(x * x + y * y);
 
-        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
+        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
+        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
     }
 
     public struct Vector3
@@ -30,31 +30,31 @@ namespace UnityEngine
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
-        public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
-        public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
-        public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
+        public static Vector3 zero => new Vector3(0f, 0f, 0f);
+        public static Vector3 one => new Vector3(1f, 1f, 1f);
+        public static Vector3 up => new Vector3(0f, 1f, 0f);
+        public static Vector3 right => new Vector3(1f, 0f, 0f);
+        public static Vector3 forward => new Vector3(0f, 0f, 1f);
 
-        public float this[int index] { get { return index == 0 ? x : index == 1 ? y : z; } }
-        public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-        public float magnitude { get { return Mathf.Sqrt(sqrMagnitude); } }
+        public float this[int index] => index == 0 ? x : index == 1 ? y : z;
+        public float sqrMagnitude => x * x + y * y + z * z;
+        public float magnitude => Mathf.Sqrt(sqrMagnitude);
         public Vector3 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
 
-        public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
-        public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
-        public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return a * d; }
-        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
-        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-        public override bool Equals(object other) { return other is Vector3 && this == (Vector3)other; }
-        public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
+        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
+        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static Vector3 operator *(float d, Vector3 a) => a * d;
+        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
+        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+        public override bool Equals(object other) => other is Vector3 && this == (Vector3)other;
+        public override int GetHashCode() => (x, y, z).GetHashCode();
 
-        public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-        public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
-        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
         public static float Angle(Vector3 from, Vector3 to)
         {
@@ -64,7 +64,7 @@ namespace UnityEngine
             return Mathf.Acos(Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f)) * Mathf.Rad2Deg;
         }
 
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
@@ -88,7 +88,7 @@ namespace UnityEngine
 
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+        public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
@@ -102,9 +102,9 @@ namespace UnityEngine
             return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
         }
 
-        public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
+        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
-        public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+        public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
         public static Quaternion LookRotation(Vector3 forward)
         {
@@ -126,17 +126,10 @@ namespace UnityEngine
         {
             get
             {
-                float sinX = Mathf.Clamp(2f * (w * x - y * z), -1f, 1f);
-                if (Mathf.Abs(sinX) > 0.9999f)
-                    return Normalize(new Vector3(sinX > 0 ? 90f : -90f, Mathf.Atan2((sinX > 0 ? 2f : -2f) * (x * y - w * z), 1f - 2f * (y * y + z * z)) * Mathf.Rad2Deg, 0f));
-                return Normalize(new Vector3(Mathf.Asin(sinX), Mathf.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y)),
-                    Mathf.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z))) * Mathf.Rad2Deg);
+                Vector3 euler = new Vector3(Mathf.Asin(Mathf.Clamp(2f * (w * x - y * z), -1f, 1f)), Mathf.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y)),
+                    Mathf.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z))) * Mathf.Rad2Deg;
+                return new Vector3(Mathf.Repeat(euler.x, 360f), Mathf.Repeat(euler.y, 360f), Mathf.Repeat(euler.z, 360f));
             }
-        }
-
-        static Vector3 Normalize(Vector3 euler)
-        {
-            return new Vector3(Mathf.Repeat(euler.x, 360f), Mathf.Repeat(euler.y, 360f), Mathf.Repeat(euler.z, 360f));
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
@@ -161,8 +154,8 @@ namespace UnityEngine
 
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
-        public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+        public static Color white => new Color(1f, 1f, 1f, 1f);
+        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -176,20 +169,20 @@ namespace UnityEngine
         public const float Deg2Rad = (float)(System.Math.PI / 180.0);
         public const float Rad2Deg = (float)(180.0 / System.Math.PI);
 
-        public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
-        public static float Pow(float f, float p) { return (float)System.Math.Pow(f, p); }
-        public static float Sin(float f) { return (float)System.Math.Sin(f); }
-        public static float Cos(float f) { return (float)System.Math.Cos(f); }
-        public static float Asin(float f) { return (float)System.Math.Asin(f); }
-        public static float Acos(float f) { return (float)System.Math.Acos(f); }
-        public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
-        public static float Abs(float f) { return System.Math.Abs(f); }
-        public static float Max(float a, float b) { return System.Math.Max(a, b); }
-        public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
-        public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static int RoundToInt(float f) { return (int)System.Math.Round(f, System.MidpointRounding.ToEven); }
-        public static float Repeat(float t, float length) { return Clamp(t - (float)System.Math.Floor(t / length) * length, 0f, length); }
+        public static float Sqrt(float f) => (float)System.Math.Sqrt(f);
+        public static float Pow(float f, float p) => (float)System.Math.Pow(f, p);
+        public static float Sin(float f) => (float)System.Math.Sin(f);
+        public static float Cos(float f) => (float)System.Math.Cos(f);
+        public static float Asin(float f) => (float)System.Math.Asin(f);
+        public static float Acos(float f) => (float)System.Math.Acos(f);
+        public static float Atan2(float y, float x) => (float)System.Math.Atan2(y, x);
+        public static float Abs(float f) => System.Math.Abs(f);
+        public static float Max(float a, float b) => System.Math.Max(a, b);
+        public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+        public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static int RoundToInt(float f) => (int)System.Math.Round(f, System.MidpointRounding.ToEven);
+        public static float Repeat(float t, float length) => Clamp(t - (float)System.Math.Floor(t / length) * length, 0f, length);
 
         public static float DeltaAngle(float current, float target)
         {

@@ -52,10 +52,7 @@ namespace UnityEngine
             return clone;
         }
 
-        public static void Destroy(Object obj, float t = 0f)
-        {
-            Host.destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
-        }
+        public static void Destroy(Object obj, float t = 0f) => Host.destroys.Add((obj, Time.time + t));
     }
 
     public sealed class GameObject : Object
@@ -78,8 +75,8 @@ namespace UnityEngine
                     AddComponent(type);
         }
 
-        public bool activeSelf { get { return active; } }
-        public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+        public bool activeSelf => active;
+        public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
@@ -127,10 +124,9 @@ namespace UnityEngine
     {
         public GameObject gameObject;
 
-        public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } }
+        public Transform transform => gameObject.transform;
 
-        public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
 
         internal virtual void Cloned() { }
     }
@@ -145,7 +141,7 @@ namespace UnityEngine
         internal bool awoken;
         internal bool started;
 
-        internal override void Cloned() { awoken = started = false; }
+        internal override void Cloned() => awoken = started = false;
 
         public Coroutine StartCoroutine(string methodName)
         {
@@ -192,7 +188,7 @@ namespace UnityEngine
     {
         internal float seconds;
 
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+        public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
     [System.AttributeUsage(System.AttributeTargets.Class, AllowMultiple = true)]
@@ -200,7 +196,7 @@ namespace UnityEngine
     {
         public System.Type type;
 
-        public RequireComponent(System.Type type) { this.type = type; }
+        public RequireComponent(System.Type type) => this.type = type;
     }
 
     public sealed class RangeAttribute : System.Attribute

@@ -1,5 +1,6 @@
 // Stands in for the Unity engine API: simple box physics. Colliders are axis-aligned boxes; a ray never hits the box it starts in.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -8,7 +9,11 @@ namespace UnityEngine
         public Vector3 origin;
         public Vector3 direction;
 
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            this.direction = direction.normalized;
+        }
     }
 
     public struct RaycastHit
@@ -22,8 +27,8 @@ namespace UnityEngine
     {
         public int value;
 
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
+        public static implicit operator int(LayerMask mask) => mask.value;
+        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
     }
 
     public struct ContactPoint
@@ -43,41 +48,26 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
         public bool isTrigger;
 
-        void Bounds(Vector3 position, out Vector3 min, out Vector3 max)
+        Vector3 Corner(Vector3 position, float side)
         {
             Vector3 scale = transform.localScale;
-            Vector3 half = new Vector3(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y), Mathf.Abs(size.z * scale.z)) / 2f;
-            Vector3 middle = position + Vector3.Scale(center, scale);
-            min = middle - half;
-            max = middle + half;
+            return position + Vector3.Scale(center, scale) + side * new Vector3(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y), Mathf.Abs(size.z * scale.z)) / 2f;
         }
 
         internal bool Overlaps(Vector3 position, Collider other)
         {
-            Vector3 min, max, otherMin, otherMax;
-            Bounds(position, out min, out max);
-            other.Bounds(other.transform.position, out otherMin, out otherMax);
-            for (int axis = 0; axis < 3; axis++)
-                if (min[axis] >= otherMax[axis] || max[axis] <= otherMin[axis])
-                    return false;
-            return true;
+            Vector3 min = Corner(position, -1f), max = Corner(position, 1f);
+            Vector3 otherMin = other.Corner(other.transform.position, -1f), otherMax = other.Corner(other.transform.position, 1f);
+            return Enumerable.Range(0, 3).All(axis => min[axis] < otherMax[axis] && max[axis] > otherMin[axis]);
         }
 
         internal bool Raycast(Ray ray, out float distance)
         {
-            Vector3 min, max;
-            Bounds(transform.position, out min, out max);
+            Vector3 min = Corner(transform.position, -1f), max = Corner(transform.position, 1f);
             float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
             for (int axis = 0; axis < 3; axis++)
             {
-                float origin = ray.origin[axis], direction = ray.direction[axis];
-                if (Mathf.Abs(direction) < 1E-09f)
-                {
-                    if (origin < min[axis] || origin > max[axis])
-                        exit = float.NegativeInfinity;
-                    continue;
-                }
-                float near = (min[axis] - origin) / direction, far = (max[axis] - origin) / direction;
+                float near = (min[axis] - ray.origin[axis]) / ray.direction[axis], far = (max[axis] - ray.origin[axis]) / ray.direction[axis];
                 enter = Mathf.Max(enter, System.Math.Min(near, far));
                 exit = System.Math.Min(exit, Mathf.Max(near, far));
             }
@@ -90,53 +80,32 @@ namespace UnityEngine
     {
         public Vector3 position
         {
-            get { return transform.position; }
-            set { transform.position = value; }
+            get => transform.position;
+            set => transform.position = value;
         }
 
         // Moves as far as no new collider is entered, sliding along x or z where the whole step is blocked.
         public void MovePosition(Vector3 target)
         {
             Vector3 from = transform.position;
+            Collider own = GetComponent<Collider>();
             foreach (Vector3 step in new[] { target, new Vector3(target.x, target.y, from.z), new Vector3(from.x, target.y, target.z) })
-                if (!Blocked(from, step))
+                if (own == null || !Physics.Colliders().Any(c => c.gameObject != gameObject && !c.isTrigger && own.Overlaps(step, c) && !own.Overlaps(from, c)))
                 {
                     transform.position = step;
                     return;
                 }
         }
-
-        bool Blocked(Vector3 from, Vector3 to)
-        {
-            Collider own = GetComponent<Collider>();
-            if (own == null)
-                return false;
-            foreach (Collider other in Physics.Colliders())
-                if (other.gameObject != gameObject && !other.isTrigger && own.Overlaps(to, other) && !own.Overlaps(from, other))
-                    return true;
-            return false;
-        }
     }
 
     public static class Physics
     {
-        internal static HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+        internal static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        internal static List<Collider> Colliders()
-        {
-            List<Collider> colliders = new List<Collider>();
-            foreach (GameObject gameObject in Host.objects)
-                if (gameObject.activeInHierarchy)
-                    foreach (Component component in gameObject.components)
-                        if (component is Collider)
-                            colliders.Add((Collider)component);
-            return colliders;
-        }
+        internal static List<Collider> Colliders() =>
+            Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList();
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray, out hitInfo, float.PositiveInfinity, -1);
-        }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, -1);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
@@ -155,26 +124,16 @@ namespace UnityEngine
         internal static void CheckTriggers()
         {
             List<Collider> colliders = Colliders();
-            HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
                     if ((a.isTrigger || b.isTrigger) && (a.GetComponent<Rigidbody>() != null || b.GetComponent<Rigidbody>() != null)
-                        && a.Overlaps(a.transform.position, b))
-                    {
-                        KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(a, b);
-                        now.Add(pair);
-                        if (!touching.Contains(pair))
-                        {
-                            foreach (Component component in a.gameObject.components.ToArray())
-                                if (component is MonoBehaviour)
-                                    Host.Send(component, "OnTriggerEnter", b);
-                            foreach (Component component in b.gameObject.components.ToArray())
-                                if (component is MonoBehaviour)
-                                    Host.Send(component, "OnTriggerEnter", a);
-                        }
-                    }
+                        && a.Overlaps(a.transform.position, b) && now.Add((a, b)) && !touching.Contains((a, b)))
+                        foreach ((Collider self, Collider other) in new[] { (a, b), (b, a) })
+                            foreach (MonoBehaviour behaviour in self.gameObject.components.OfType<MonoBehaviour>().ToArray())
+                                Host.Send(behaviour, "OnTriggerEnter", other);
                 }
             touching = now;
         }

@@ -50,7 +50,7 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 forward => rotation * Vector3.forward;
 
         public Transform parent
         {
@@ -69,13 +69,13 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return children.Count; } }
+        public int childCount => children.Count;
 
-        public Transform GetChild(int index) { return children[index]; }
+        public Transform GetChild(int index) => children[index];
 
-        public void Translate(Vector3 translation) { position += rotation * translation; }
+        public void Translate(Vector3 translation) => position += rotation * translation;
 
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         static Vector3 Divide(Vector3 a, Vector3 b)
         {

@@ -22,8 +22,8 @@ namespace UnityEngine.UI
         {
             List<System.Action> listeners = new List<System.Action>();
 
-            public void AddListener(System.Action call) { listeners.Add(call); }
-            public void RemoveAllListeners() { listeners.Clear(); }
+            public void AddListener(System.Action call) => listeners.Add(call);
+            public void RemoveAllListeners() => listeners.Clear();
 
             public void Invoke()
             {
