@@ -1,7 +1,7 @@
 // The host's part: starts the scene and turns typed commands into taps, drags and frames.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -97,41 +97,20 @@ public static class Commands
         return output;
     }
 
-    static Button Find(string name)
-    {
-        foreach (Button button in Scene.buttons)
-            if (button.gameObject.name == name && button.gameObject.activeInHierarchy)
-                return button;
-        return null;
-    }
+    static Button Find(string name) => Scene.buttons.Find(b => b.gameObject.name == name && b.gameObject.activeInHierarchy);
 
     static string Status(Main main)
     {
-        List<string> shown = new List<string>();
-        foreach (GameObject panel in Scene.panels)
-            if (panel.activeInHierarchy)
-                shown.Add(panel.name);
-        List<string> buttons = new List<string>();
-        foreach (Button button in Scene.buttons)
-            if (button.gameObject.activeInHierarchy)
-                buttons.Add(button.gameObject.name);
         PlayerAbilities abilities = main.playerAbilities;
-        List<string> specials = new List<string>();
-        foreach (PlayerAbilities.Special special in abilities.specials)
-            if (special.enabled)
-                specials.Add(special.name);
-        List<string> enemies = new List<string>();
-        foreach (Transform enemy in main.spawner.transform)
-            enemies.Add(enemy.position.ToString());
         Camera camera = Camera.main;
-        return "shown: " + string.Join(", ", shown) + "\n"
-            + "buttons: " + string.Join(", ", buttons) + "\n"
+        return "shown: " + string.Join(", ", Scene.panels.Where(p => p.activeInHierarchy).Select(p => p.name)) + "\n"
+            + "buttons: " + string.Join(", ", Scene.buttons.Where(b => b.gameObject.activeInHierarchy).Select(b => b.gameObject.name)) + "\n"
             + "highscore: " + main.canvasMainMenu.highscoreText.text + ", play icon: " + main.canvasMainMenu.playImage.sprite.name
             + ", stones: " + abilities.stoneCountBoard.text + ", popup: " + abilities.SpecialShowerHeader.text + " - " + abilities.SpecialShowerDescription.text + "\n"
             + "camera: " + camera.transform.position + " size " + camera.orthographicSize + (camera.GetComponent<UnityStandardAssets.ImageEffects.Blur>().enabled ? " blurred" : "") + "\n"
             + "player: " + main.controller.transform.position + (main.controller.gameObject.activeSelf ? "" : " gone") + ", health " + main.controller.health
             + (abilities.isWalking ? ", walking" : "") + ", hear range " + abilities.hearRange.ToString("0.##", CultureInfo.InvariantCulture) + "\n"
-            + "enemies: " + string.Join(" ", enemies) + (main.playerSeen ? ", player seen" : "") + (main.playerAlert ? ", alarm" : "") + "\n"
-            + "playing: " + main.isPlaying + ", specials on: " + string.Join(", ", specials);
+            + "enemies: " + string.Join(" ", main.spawner.transform.Cast<Transform>().Select(e => e.position)) + (main.playerSeen ? ", player seen" : "") + (main.playerAlert ? ", alarm" : "") + "\n"
+            + "playing: " + main.isPlaying + ", specials on: " + string.Join(", ", abilities.specials.Where(s => s.enabled).Select(s => s.name));
     }
 }

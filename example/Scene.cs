@@ -38,15 +38,9 @@ public static class Scene
         return button;
     }
 
-    static Text Text(string name, Transform parent)
-    {
-        return Make(name, parent, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
-    }
+    static Text Text(string name, Transform parent) => Make(name, parent, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
 
-    static Sprite Sprite(string name)
-    {
-        return new Sprite { name = name };
-    }
+    static Sprite Sprite(string name) => new Sprite { name = name };
 
     public static void Build()
     {
@@ -58,7 +52,6 @@ public static class Scene
 
         GameObject camera = Make("Main Camera", null, typeof(Camera), typeof(Blur));
         camera.tag = "MainCamera";
-        camera.transform.position = new Vector3(8f, 11f, 6f);
         camera.transform.eulerAngles = new Vector3(90f, 0f, 0f);
 
         Collider ground = Make("Ground", null, typeof(Collider)).GetComponent<Collider>();
@@ -138,8 +131,6 @@ public static class Scene
         controller.aimIK = aimIK;
         PlayerAbilities abilities = playerObject.GetComponent<PlayerAbilities>();
         abilities.adjHearRange = 1f;
-        abilities.playerViewRadius = 6f;
-        abilities.playerViewAngle = 90f;
         abilities.throwableStone = stone.transform;
         abilities.specials = new[]
         {
@@ -160,7 +151,6 @@ public static class Scene
         Transform joyStickParent = Make("JoyStickParent", gameCanvas.transform, typeof(RectTransform)).transform;
         GameObject leftJoystick = Make("LeftJoystick", joyStickParent, typeof(RectTransform), typeof(Image));
         GameObject rightJoystick = Panel("RightJoystick", joyStickParent, typeof(Image));
-        controller.joyStick = joyStickParent;
         controller.leftJoystick = Make("Knob", leftJoystick.transform, typeof(RectTransform), typeof(Image)).transform;
         controller.rightJoystick = Make("Knob", rightJoystick.transform, typeof(RectTransform), typeof(Image)).transform;
         abilities.joystickLeft = leftJoystick.transform;

@@ -9,7 +9,7 @@ public class GunController : MonoBehaviour
     public Projectile projectile;
     public float msBetweenShots = 600f;
     public float projectileSpeed = 15f;
-    public float muzzleDistance = 0.8f;
+    public float muzzleDistance = 0.4f;
     List<Projectile> pool;
     float nextShotTime;
 

@@ -44,7 +44,7 @@ public class Unit : MonoBehaviour
 
     /// <summary>
     /// Called every frame while the player is seen; a new path is found only when he reaches another
-    /// tile, and the unit waits at the end of it.
+    /// tile. The unit stops a tile short of him, where its shots can reach him, and waits.
     /// </summary>
     public void RunToPlayer()
     {
@@ -56,6 +56,7 @@ public class Unit : MonoBehaviour
             chasing = true;
             playerTile = tile;
             FindPath(player.position);
+            System.Array.Resize(ref path, System.Math.Max(path.Length - 1, 0));
         }
     }
 

@@ -43,11 +43,11 @@ public abstract class GameTest : IDisposable
         Enemies().ForEach(e => e.GetComponent<FieldOfView>().viewRadius = 0f);
     }
 
-    // Places an enemy three units east of the player, off the map where nothing stands between, looking at him.
+    // Places an enemy three open tiles east of the player, looking at him.
     protected Enemy Face(Enemy enemy)
     {
-        player.position = new Vector3(2f, 1f, -3f);
-        enemy.transform.position = new Vector3(5f, 1f, -3f);
+        enemy.transform.position = BeforeObstacle(4);
+        player.position = enemy.transform.position - new Vector3(3f, 0f, 0f);
         enemy.transform.eulerAngles = new Vector3(0f, 270f, 0f);
         enemy.GetComponent<FieldOfView>().viewRadius = 6f;
         return enemy;

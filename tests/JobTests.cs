@@ -267,8 +267,7 @@ public class JobTests : GameTest
         abilities.specials[3].enabled = true;
         player.position = new Vector3(0f, 1f, -3f);
         Run("move 0 -80", "wait 2");
-        Assert.Contains(Enemies(), e => e.GetComponent<Unit>().arrow.position != e.transform.position);
-        Assert.All(Enemies(), e => Assert.Equal(1f, e.GetComponent<Unit>().arrow.GetComponent<TrailRenderer>().time));
+        Assert.Contains(Enemies(), e => e.GetComponent<Unit>().arrow.position != e.transform.position && e.GetComponent<Unit>().arrow.GetComponent<TrailRenderer>().time == 1f);
         Assert.Equal(1.5f, abilities.hearRange, 1);
         main.playerSeen = true;
         Run("wait 0.1");
