@@ -6,10 +6,11 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the example's scene from empty, with PlayerPrefs of its own.
+// Each test starts the example's scene from empty, with PlayerPrefs of its own, and fails when a script throws.
 public abstract class GameTest : IDisposable
 {
     readonly string prefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+    readonly StringWriter log = new StringWriter();
     protected Main main;
     protected PlayerAbilities abilities;
     protected Transform player;
@@ -17,6 +18,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefsFile);
+        Console.SetOut(log);
         Start();
     }
 
@@ -40,7 +42,7 @@ public abstract class GameTest : IDisposable
     protected void PlayUnseen()
     {
         Run("click Play");
-        Enemies().ForEach(e => e.GetComponent<FieldOfView>().viewRadius = 0f);
+        Enemies().ForEach(e => e.GetComponent<FieldOfView>().viewRadius = -1f);
     }
 
     // Places an enemy three open tiles east of the player, looking at him.
@@ -83,5 +85,6 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         File.Delete(prefsFile);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 }

@@ -243,20 +243,24 @@ public class JobTests : GameTest
         Assert.True(abilities.specials[drawn].enabled && Shown("Pause"));
         Assert.Equal(drawn != 1, main.isPlaying);
         Assert.Same(abilities.specials[drawn].icon, abilities.buttons[0].GetComponent<Image>().sprite);
-        Run("click Special0");
-        Assert.True(Shown("SpecialShower"));
+        Run("click Special0", "click Trash");
+        Assert.False(abilities.specials[drawn].enabled || Shown("SpecialShower"));
+        Assert.True(main.isPlaying);
     }
 
     [Fact]
     public void ThePickSpecialWaitsForAChoice()
     {
         PlayUnseen();
-        abilities.specials[1].enabled = true;
-        Run("wait 0.1");
-        Assert.True(Shown("SpecialPick"));
-        Assert.False(main.isPlaying);
-        Run("click Armor");
-        Assert.True(abilities.specials[2].enabled && !abilities.specials[1].enabled && main.isPlaying && !Shown("SpecialPick"));
+        foreach ((string button, int special) in new[] { ("FutureSight", 0), ("Armor", 2), ("Mute", 3) })
+        {
+            abilities.specials[1].enabled = true;
+            Run("wait 0.1");
+            Assert.True(Shown("SpecialPick"));
+            Assert.False(main.isPlaying);
+            Run("click " + button);
+            Assert.True(abilities.specials[special].enabled && !abilities.specials[1].enabled && main.isPlaying && !Shown("SpecialPick"));
+        }
     }
 
     [Fact]
@@ -278,9 +282,10 @@ public class JobTests : GameTest
     public void AThrownStoneLuresTheEnemies()
     {
         PlayUnseen();
+        Run("wait 2");
         player.position = BeforeObstacle(1);
         Unit unit = Enemies()[0].GetComponent<Unit>();
-        unit.transform.position = main.mapMaker.GetRandomOpenTile(player.position, 5f, 3f);
+        unit.transform.position = main.mapMaker.GetRandomOpenTile(player.position, 5f, 3f) + Vector3.up;
         Run("stone");
         Assert.True(Shown("StoneImage"));
         Assert.Equal("1", abilities.stoneCountBoard.text);
@@ -290,6 +295,9 @@ public class JobTests : GameTest
         Run("release", "wait 0.2");
         Assert.Equal("0", abilities.stoneCountBoard.text);
         Assert.Equal(4f, unit.speed);
+        for (int i = 0; i < 300 && unit.transform.position != player.position; i++)
+            Run("wait 0.02");
+        Assert.Equal(player.position, unit.transform.position);
         Run("stone", "touch 1200 277", "touchmove 1200 360", "touchend");
         Assert.Equal(0, abilities.stoneCount);
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,21 +17,18 @@ public class MapTests : GameTest
     [Fact]
     public void TheOpenTilesAreAllJoinedToTheOpenOrigin()
     {
-        bool[,] open = main.grid.walkable;
-        int openCount = 0, obstacles = 0;
-        foreach (bool tile in open)
-            if (tile)
-                openCount++;
-            else
-                obstacles++;
-        Assert.True(open[0, 0]);
-        Assert.Equal(16 * 12 / 5, obstacles);
-        Assert.Equal(openCount, Grid.Search(new MapMaker.Coord(0, 0), open).Count);
+        for (int i = 0; i < 20; i++)
+        {
+            main.mapMaker.StartGenerating(true);
+            bool[,] open = main.grid.walkable;
+            int openCount = open.Cast<bool>().Count(tile => tile);
+            Assert.True(open[0, 0]);
+            Assert.Equal(16 * 12 - 16 * 12 / 5, openCount);
+            Assert.Equal(openCount, Grid.Search(new MapMaker.Coord(0, 0), open).Count);
+        }
         Commands.Frames(20);
         Assert.False(main.mapMaker.Generating);
-        foreach (Transform child in main.transform)
-            if (child.gameObject.name == "Generated Map")
-                Assert.Equal(obstacles, child.childCount);
+        Assert.Equal(16 * 12 / 5, main.transform.Cast<Transform>().Last().childCount);
     }
 
     [Fact]
