@@ -228,6 +228,8 @@ public class JobTests : GameTest
         Assert.Equal("RestartIcon", main.canvasMainMenu.playImage.sprite.name);
         Assert.Equal("3", main.canvasMainMenu.highscoreText.text);
         Assert.Equal(3, PlayerPrefs.GetInt("highscore"));
+        Run("click Play");
+        Assert.True(player.gameObject.activeSelf);
     }
 
     [Fact]
