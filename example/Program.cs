@@ -42,7 +42,6 @@ public static class Commands
                 return "not a number: " + words[i];
         Main main = GameObject.FindWithTag("Main").GetComponent<Main>();
         Vector2 point = numbers.Length >= 2 ? new Vector2(numbers[0], numbers[1]) : Vector2.zero;
-        string output = "";
         switch (words[0])
         {
             case "click":
@@ -94,7 +93,7 @@ public static class Commands
                 return "unknown command: " + words[0];
         }
         Frames(1);
-        return output;
+        return "";
     }
 
     static Button Find(string name) => Scene.buttons.Find(b => b.gameObject.name == name && b.gameObject.activeInHierarchy);
