@@ -96,11 +96,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T AddComponent<T>() where T : Component
-        {
-            return (T)AddComponent(typeof(T));
-        }
-
         public Component AddComponent(System.Type type)
         {
             foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
