@@ -284,6 +284,7 @@ public class CanvasMainMenu : MonoBehaviour
 
         playerAbilities.dualState = 2;
         PlayerPrefs.SetInt("DualState", 2);
+        secondJoyStick.SetActive(true);
     }
 
     public void JoyLeft()

@@ -267,7 +267,7 @@ public class PlayerAbilities : MonoBehaviour
                 StartCoroutine (Aim (-1, false));
             }
             for (var i = 0; i < Input.touchCount; i++) {
-                if ((Input.touches [i].position/ Screen.width * 1280 - stoneImage.anchoredPosition).magnitude < 50 && aiming == false && Input.touches[i].phase == TouchPhase.Began && !aiming) {
+                if ((new Vector2 (Input.touches [i].position.x / Screen.width * 1280, Input.touches [i].position.y / Screen.height * 720) - stoneImage.anchoredPosition).magnitude < 50 && aiming == false && Input.touches[i].phase == TouchPhase.Began && !aiming) {
                     aiming = true;
                     StartCoroutine (Aim (i, true));
                     break;
@@ -320,7 +320,7 @@ public class PlayerAbilities : MonoBehaviour
                 break;
             if (!withTouch) {
                 Ray camRay = Camera.main.ScreenPointToRay (Input.mousePosition);
-                stoneImage.anchoredPosition = Input.mousePosition / Screen.width * 1280;
+                stoneImage.anchoredPosition = new Vector2 (Input.mousePosition.x / Screen.width * 1280, Input.mousePosition.y / Screen.height * 720);
                 RaycastHit camHit;
                 if (Physics.Raycast (camRay, out camHit)) {
                     Vector3 newPoint = camHit.point;

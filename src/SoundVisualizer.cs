@@ -9,6 +9,7 @@ public class SoundVisualizer : MonoBehaviour {
  
     public Transform circlePrefab;
     Transform[] circles;
+    Coroutine[] lerps;
     int circleIndex;
     public int size;
     public float barSize;
@@ -27,6 +28,7 @@ public class SoundVisualizer : MonoBehaviour {
         foreach (Transform t in this.transform)
             Destroy(t.gameObject);
         circles = new Transform[4];
+        lerps = new Coroutine[4];
         for (int i = 0; i < 4; i++)
         {
             circles[i] = Instantiate(circlePrefab, transform.position, Quaternion.Euler(90, 0, 0)) as Transform;
@@ -56,7 +58,9 @@ public class SoundVisualizer : MonoBehaviour {
         {
             // Restores the colour, since the previous run faded it to clear.
             circles[circleIndex].GetComponent<Renderer>().material.color = Color.white;
-            StartCoroutine(SoundLerp(circleIndex, _barSpeed, _barSize, destroy));
+            if (lerps[circleIndex] != null)
+                StopCoroutine(lerps[circleIndex]);
+            lerps[circleIndex] = StartCoroutine(SoundLerp(circleIndex, _barSpeed, _barSize, destroy));
             circleIndex += 1;
             if (circleIndex == 4)
                 circleIndex = 0;

@@ -302,6 +302,9 @@ public class JobTests : GameTest
         Assert.Equal(player.position, unit.transform.position);
         Run("stone", "touch 1200 277", "touchmove 1200 360", "touchend");
         Assert.Equal(0, abilities.stoneCount);
+        Screen.height = 960;
+        Run("stone", "touch 1200 369", "touchend");
+        Assert.Equal(0, abilities.stoneCount);
     }
 
     [Fact]

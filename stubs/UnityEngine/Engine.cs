@@ -91,8 +91,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width => 1280;
-        public static int height => 720;
+        public static int width = 1280;
+        public static int height = 720;
     }
 
     public class Sprite : Object { }

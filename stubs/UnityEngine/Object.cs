@@ -163,6 +163,11 @@ namespace UnityEngine
                     coroutine.done = true;
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.done = true;
+        }
+
         public void Invoke(string methodName, float time)
         {
             Host.invokes.Add(new Coroutine { owner = this, name = methodName, resumeTime = Time.time + time });
