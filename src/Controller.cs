@@ -97,7 +97,7 @@ public class Controller : MonoBehaviour
     {
         if (!playerAbilities.invincable)
         {
-            Destroy(Instantiate(deathEffect.gameObject, hitPoint, Quaternion.FromToRotation(Vector3.forward, hitDirection)) as GameObject, deathEffect.startLifetime);
+            Destroy(Instantiate(deathEffect.gameObject, hitPoint, Quaternion.FromToRotation(Vector3.forward, hitDirection)), deathEffect.startLifetime);
             main.Invoke("Died", deathEffect.startLifetime / 2f);
             soundVisualizer.Reset();
             gameObject.SetActive(false);

@@ -26,7 +26,7 @@ public class GunController : MonoBehaviour
         Projectile newProjectile = pool.Find(p => !p.gameObject.activeSelf);
         if (newProjectile == null)
         {
-            newProjectile = Instantiate(projectile, transform.position, Quaternion.identity) as Projectile;
+            newProjectile = Instantiate(projectile, transform.position, Quaternion.identity);
             pool.Add(newProjectile);
         }
         Vector3 direction = new Vector3(target.x - transform.position.x, 0f, target.z - transform.position.z).normalized;

@@ -109,7 +109,7 @@ public class MapMaker : MonoBehaviour
             {
                 if (!openTiles[x, y])
                 {
-                    Transform obstacle = Instantiate(obstaclePrefab, CoordToPosition(x, y), Quaternion.identity) as Transform;
+                    Transform obstacle = Instantiate(obstaclePrefab, CoordToPosition(x, y), Quaternion.identity);
                     obstacle.localScale = Vector3.one * tileSize;
                     obstacle.parent = mapHolder;
                 }

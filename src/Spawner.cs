@@ -28,7 +28,7 @@ public class Spawner : MonoBehaviour
 
         for (int i = 0; i < enemyAmount; i++)
         {
-            enemys[i] = Instantiate(enemy, new Vector3(0, 1, 0), Quaternion.identity) as Enemy;
+            enemys[i] = Instantiate(enemy, new Vector3(0, 1, 0), Quaternion.identity);
             enemys[i].transform.parent = transform;
             enemys[i].spawner = this;
         }
