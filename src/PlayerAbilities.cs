@@ -209,18 +209,14 @@ public class PlayerAbilities : MonoBehaviour
         SpecialShowerIcon.GetComponent<RectTransform> ().sizeDelta = specials [i].iconSize * 2;
         SpecialShowerHeader.text = specials [i].name;
         SpecialShowerDescription.text = specials [i].description;
-        // The copies fix the index and count at the moment the popup opens, for the listener to
-        // use.
-        int _i = i;
-        int __numberOfEnabledSpecials = _numberOfEnabledSpecials;
-        Debug.Log (__numberOfEnabledSpecials);
+        Debug.Log (_numberOfEnabledSpecials);
         // Clearing first stops handlers from stacking when the popup is opened again.
         SpecialShowerUseButton.onClick.RemoveAllListeners ();
         SpecialShowerUseButton.onClick.AddListener (() => {
-            specials [_i].Enable ();
+            specials [i].Enable ();
             // With fewer than 3 other specials enabled the game resumes. Otherwise the delete
             // panel opens so one special can be dropped.
-            if (__numberOfEnabledSpecials < 3) {
+            if (_numberOfEnabledSpecials < 3) {
                 main.isPlaying = true;
                 foreach (Transform t in GameUI.transform)
                     t.gameObject.SetActive (true);
@@ -391,15 +387,14 @@ public class PlayerAbilities : MonoBehaviour
                 if (!isDelete)
                     specials [i].attachedButton = buttons [j];
                 Debug.Log ("special.i: " + i);
-                int _i = i;
                 specialButtons [j].GetComponent<Button> ().onClick.RemoveAllListeners ();
                 if (!isDelete)
                     specialButtons [j].GetComponent<Button> ().onClick.AddListener (() => {
-                        ShowSpecialShower (_i);
+                        ShowSpecialShower (i);
                     });
                 else
                     specialButtons [j].GetComponent<Button> ().onClick.AddListener (() => {
-                        activeShowerSpecial = _i;
+                        activeShowerSpecial = i;
                         TrashButton ();
                     });
                 break;

@@ -142,9 +142,7 @@ public class Spawner : MonoBehaviour
             Vector3 startTile = map.GetRandomOpenTile(Vector3.zero, locationRange, enemyRange);
             enemys[index].transform.position = startTile + Vector3.up;
             Debug.Log("newPos");
-            Vector3 destinationTile;
-            destinationTile = new Vector3();
-            destinationTile = startTile;
+            Vector3 destinationTile = startTile;
 
             // The int overload excludes the maximum, so a route has 3 or 4 points.
             int locationAmount = Random.Range(3, 5);
